@@ -30,7 +30,7 @@ namespace NowPlayingLauncher
                     // started.
                     LogEvent("NowPlaying is not running.");
                     var psInfo = new ProcessStartInfo(app, "");
-                    psInfo.UseShellExecute = false;
+                    psInfo.UseShellExecute = true;
                     psInfo.Verb = "runas";
                     psInfo.RedirectStandardInput = false;
                     psInfo.RedirectStandardOutput = false;
