@@ -49,14 +49,14 @@ namespace NowPlayingLauncher
             }
         }
 
-        public static Process GetProcessByName(String exeName)
+        public static Process GetProcessByName(String processName)
         {
             var processes = Process.GetProcesses();
             foreach (var item in processes)
             {
                 // Equals is case-sensitive, so a process named with different casing counts as not
                 // running.
-                if (item.ProcessName.Equals(exeName))
+                if (item.ProcessName.Equals(processName))
                 {
                     // The first match is returned; any further instances are not examined.
                     return item;
